@@ -78,7 +78,7 @@ public class Card : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 		}
 	}
 
-	public void Create(Suit _suit, Value _value, bool _faceup, int _zorder)
+	public void Create(Suit _suit, Value _value, bool _faceup = false, int _zorder = 0)
 	{
 		eSuit = _suit;
 		eValue = _value;

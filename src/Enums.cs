@@ -1,6 +1,12 @@
 using System.Collections.Generic;
 using System.Linq;
 
+    public enum Suit { Spade, Heart, Club, Diamond };
+
+    public enum Value { ACE, TWO, THREE, FOUR, FIVE, SIX, SEVEN, EIGHT, NINE, TEN, JACK, QUEEN, KING };
+
+    public enum Where { No, STOCK, WASTE, FOUNDATION, TABLEAU, CNT };
+
     public struct WhereWithIndex
     {
         public Where where;

@@ -52,7 +52,7 @@ public class FoundationPile : MonoBehaviour
 		return true;
 	}
 
-	public void AddCards(List<Card> list, int index, Boolean move = false)
+	public void AddCards(List<Card> list, int index, Boolean move = true)
 	{
 		List<Card> cardList = myList [index];
 		int cnt = cardList.Count;

@@ -231,7 +231,7 @@ public class GameBoard : MonoBehaviour
 					}
 					Card card = listMy[listMy.Count - 1];
 					card.SetFaceup(true);
-					pileTableau.AddCard(card, i);
+					pileTableau.AddCard(card, i, false);
 					listMy.RemoveAt(listMy.Count - 1);
 				}
 			}
@@ -251,7 +251,7 @@ public class GameBoard : MonoBehaviour
 						list_ace2.Add(card);
 	                }
 	
-	                pileTableau.AddCard(card, j);
+	                pileTableau.AddCard(card, j, false);
 	            }
 	        }
 		}

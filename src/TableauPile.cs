@@ -65,14 +65,14 @@ public class TableauPile : MonoBehaviour
     /// <summary>
     /// Cards are added in list order, so the run keeps its top-to-bottom order on the new column.
     /// </summary>
-    public void AddCards(List<Card> list, int index, bool move = false)
+    public void AddCards(List<Card> list, int index, bool move = true)
     {
         foreach (Card card in list)
         {
             AddCard(card, index, move);
         }
     }
-    public void AddCard(Card card, int index, bool move = false)
+    public void AddCard(Card card, int index, bool move = true)
     {
         List<Card> cards = myList[index];
         int idx = cards.Count;
