@@ -23,14 +23,16 @@ namespace UnityEngine
         internal static int frame;
         internal static bool building;
         static GameObject pointerTarget;
-        static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
         public static void Register(string scene, Action builder) { builders[scene] = builder; }
 
         // A clean engine: no objects, time 0, saved data read from the given file.
         public static void Reset(string prefsFile)
         {
-            roots.Clear(); destroyQueue.Clear(); routines.Clear(); log.Clear();
+            foreach (GameObject go in roots.ToArray())
+                DestroyTree(go, true);
+            destroyQueue.Clear(); routines.Clear(); log.Clear();
             activeScene = string.Empty; pendingScene = null; time = 0; frame = 0; quit = false;
             Time.timeScale = 1; Input.mousePosition = Vector3.zero; Input.keysUp.Clear(); pointerTarget = null;
             PlayerPrefs.Load(prefsFile);
@@ -60,7 +62,7 @@ namespace UnityEngine
         {
             frame++;
             time += FrameTime * Time.timeScale;
-            List<MonoBehaviour> behaviours = ActiveBehaviours();
+            List<MonoBehaviour> behaviours = ActiveBehaviours(true);
             foreach (MonoBehaviour b in behaviours)
                 if (!b.started && Running(b))
                 {
@@ -103,6 +105,7 @@ namespace UnityEngine
         {
             while (destroyQueue.Count > 0)
             {
+                version++;
                 Object obj = destroyQueue[0];
                 destroyQueue.RemoveAt(0);
                 if (obj is GameObject go)
@@ -158,6 +161,7 @@ namespace UnityEngine
         // what has just become inactive, down the whole tree.
         internal static void Refresh(GameObject go)
         {
+            version++;
             if (building)
                 return;
             bool active = go.activeInHierarchy;
@@ -200,7 +204,7 @@ namespace UnityEngine
 
         internal static MethodInfo FindMethod(Type type, string name)
         {
-            string key = type.FullName + "." + name;
+            (Type, string) key = (type, name);
             if (!methods.TryGetValue(key, out MethodInfo method))
             {
                 for (Type t = type; t != null && method == null; t = t.BaseType)
@@ -247,28 +251,50 @@ namespace UnityEngine
             routine.resumeTime = routine.body.Current is WaitForSeconds wait ? time + wait.seconds : 0;
         }
 
-        internal static IEnumerable<GameObject> SceneObjects()
+        internal static List<GameObject> SceneObjects()
         {
-            foreach (GameObject root in roots.ToArray())
-                foreach (GameObject go in Tree(root))
-                    yield return go;
+            List<GameObject> list = new List<GameObject>();
+            foreach (GameObject root in roots)
+                Tree(root, list);
+            return list;
         }
 
-        static IEnumerable<GameObject> Tree(GameObject go)
+        static void Tree(GameObject go, List<GameObject> list)
         {
-            yield return go;
-            foreach (Transform child in go.transform.children.ToArray())
-                foreach (GameObject below in Tree(child.gameObject))
-                    yield return below;
+            list.Add(go);
+            foreach (Transform child in go.transform.children)
+                Tree(child.gameObject, list);
         }
 
-        static List<MonoBehaviour> ActiveBehaviours()
+        static readonly Dictionary<Type, bool> looping = new Dictionary<Type, bool>();
+        internal static int version;
+        static int loopVersion = -1;
+        static List<MonoBehaviour> loopList;
+
+        // The active behaviours; with loopOnly, those that have yet to start or have an update.
+        static List<MonoBehaviour> ActiveBehaviours(bool loopOnly)
         {
+            if (loopOnly && loopVersion == version)
+                return loopList;
             List<MonoBehaviour> list = new List<MonoBehaviour>();
             foreach (GameObject go in SceneObjects())
                 if (go.activeInHierarchy)
-                    list.AddRange(go.components.OfType<MonoBehaviour>());
+                    foreach (Component c in go.components)
+                        if (c is MonoBehaviour b && (!loopOnly || !b.started || Loops(b.GetType())))
+                            list.Add(b);
+            if (loopOnly)
+            {
+                loopList = list;
+                loopVersion = version;
+            }
             return list;
+        }
+
+        static bool Loops(Type type)
+        {
+            if (!looping.TryGetValue(type, out bool loops))
+                looping[type] = loops = FindMethod(type, "FixedUpdate") != null || FindMethod(type, "Update") != null;
+            return loops;
         }
 
         // ---------- what the start's typed commands do ----------
@@ -333,7 +359,7 @@ namespace UnityEngine
         // OnApplicationPause or OnApplicationFocus to every active behaviour.
         public static void SendToAll(string message, bool value)
         {
-            foreach (MonoBehaviour b in ActiveBehaviours())
+            foreach (MonoBehaviour b in ActiveBehaviours(false))
                 if (Running(b))
                     Send(b, message, value);
             Frame();

@@ -129,7 +129,7 @@ namespace UnityEngine
             {
                 if (inactive || destroyed)
                     return false;
-                return rect.parentTransform != null ? rect.parentTransform.gameObject.activeInHierarchy : !prefab;
+                return (object)rect.parentTransform != null ? rect.parentTransform.gameObject.activeInHierarchy : !prefab;
             }
         }
 
@@ -160,6 +160,7 @@ namespace UnityEngine
                 : (Component)RuntimeHelpers.GetUninitializedObject(type);
             c.gameObject = this;
             components.Add(c);
+            Engine.version++;
             if (wasActive)
                 Engine.Wake(c);
             return c;
@@ -339,6 +340,7 @@ namespace UnityEngine
             List<Transform> siblings = parentTransform.children;
             siblings.Remove(this);
             siblings.Insert(Math.Max(0, Math.Min(index, siblings.Count)), this);
+            Engine.version++;
         }
     }
 
