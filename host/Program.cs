@@ -20,7 +20,16 @@ public static class Program
         Start(width, height, Environment.GetEnvironmentVariable("PLAYERPREFS") ?? "PlayerPrefs.txt");
         string line;
         while (!Engine.quit && (line = Console.ReadLine()) != null && line.Trim() != "quit")
-            Execute(line);
+        {
+            try
+            {
+                Execute(line);
+            }
+            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
+            {
+                Console.WriteLine("Not understood: " + line);
+            }
+        }
         if (!Engine.quit)
             Application.Quit();
         return 0;
