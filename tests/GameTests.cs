@@ -153,7 +153,7 @@ public class GameTests : GameTest
         Assert.False(Named("Panel_End").activeSelf);
         Assert.True(gm.iTime < time);
         Run("click btnPause", "click btnEnd", "wait 1");
-        Assert.Equal("GameOverScene", Engine.ActiveScene);
+        Assert.Equal("GameOverScene", Engine.activeScene);
         Assert.True(GameOverManager.isGameOver);
     }
 
@@ -208,7 +208,7 @@ public class GameTests : GameTest
         Run("wait 10.5");
         Assert.NotNull(Notice("TIME IS UP!"));
         Run("wait 4");
-        Assert.Equal("GameOverScene", Engine.ActiveScene);
+        Assert.Equal("GameOverScene", Engine.activeScene);
         Assert.True(GameOverManager.isGameOver);
     }
 
@@ -217,9 +217,9 @@ public class GameTests : GameTest
     {
         Match();
         Run("click btnPause", "wait 3585");
-        Assert.Equal("GameScene", Engine.ActiveScene);
+        Assert.Equal("GameScene", Engine.activeScene);
         Run("wait 10");
-        Assert.Equal("GameOverScene", Engine.ActiveScene);
+        Assert.Equal("GameOverScene", Engine.activeScene);
     }
 
     [Fact]
@@ -239,7 +239,7 @@ public class GameTests : GameTest
         int score = gm.iScore;
         Assert.Equal(100 + 3 * (60 + 50 + 40 + 30 + 9 * 20) + (50 + 40 + 30 + 9 * 20) + 1000, score);
         Run("click btnAddBonus", "wait 1");
-        Assert.Equal("GameOverScene", Engine.ActiveScene);
+        Assert.Equal("GameOverScene", Engine.activeScene);
         Assert.False(GameOverManager.isGameOver);
         Assert.Equal(score, GameOverManager.score);
     }

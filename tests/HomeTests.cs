@@ -88,7 +88,7 @@ public class HomeTests : GameTest
     {
         Start();
         Run("click btnPlay");
-        Assert.Equal("GameScene", Engine.ActiveScene);
+        Assert.Equal("GameScene", Engine.activeScene);
         Assert.True(SkillzCrossPlatform.IsMatchInProgress());
         Assert.Equal(5, GameManager.TimeSession);
         Assert.True(GameManager.RandomThemeEnabled);

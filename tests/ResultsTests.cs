@@ -51,7 +51,7 @@ public class ResultsTests : GameTest
         Assert.True(Logged("Skillz: final score " + GameOverManager.totalscore));
         Assert.False(SkillzCrossPlatform.IsMatchInProgress());
         Assert.Equal(-2, CustomPopUpsManager.LaunchCount);
-        Assert.Equal("MainScene", Engine.ActiveScene);
+        Assert.Equal("MainScene", Engine.activeScene);
     }
 
     [Fact]
@@ -59,9 +59,9 @@ public class ResultsTests : GameTest
     {
         EndWithScore(500, string.Empty);
         Run("wait 8.5");
-        Assert.Equal("GameOverScene", Engine.ActiveScene);
+        Assert.Equal("GameOverScene", Engine.activeScene);
         Run("wait 0.5");
         Assert.True(Logged("Skillz: final score"));
-        Assert.Equal("MainScene", Engine.ActiveScene);
+        Assert.Equal("MainScene", Engine.activeScene);
     }
 }

@@ -385,8 +385,6 @@ namespace UnityEngine
             }
             return lines;
         }
-
-        public static string ActiveScene { get { return activeScene; } }
     }
 
     public struct Scene

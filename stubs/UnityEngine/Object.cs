@@ -300,8 +300,6 @@ namespace UnityEngine
         public Vector3 localScale = Vector3.one;
         public Vector3 eulerAngles;
 
-        public Transform parent { get { return parentTransform; } }
-
         public Vector3 position
         {
             get { return parentTransform == null ? localPosition : parentTransform.position + localPosition; }
