@@ -353,6 +353,7 @@ public class GameBoard : MonoBehaviour
         {
             int score = 0;
             int totalScore = 0;
+            int tag = -1;
             Vector3 pos = Vector3.zero;
 
             if (card.eWhere == Where.TABLEAU)
@@ -397,6 +398,7 @@ public class GameBoard : MonoBehaviour
                 //flip card
                 if (card.eWhere == Where.TABLEAU && pileTableau.FlipLastCard(card.iTag, true))
                 {
+                    tag = 1;
                     score = 40;
                     totalScore += score;
                     AddScore(pileTableau.GetLastPos(card.iTag), score, false);
@@ -419,6 +421,7 @@ public class GameBoard : MonoBehaviour
             e.to = whereWithIndex.where;
             e.toTag = whereWithIndex.index;
             e.score = totalScore;
+            e.tag = tag;
             foreach (Card cd in lstMoving)
             {
                 e.list.Add(cd);
@@ -657,7 +660,7 @@ public class GameBoard : MonoBehaviour
             switch (selectedEvent.from)
             {
                 case Where.TABLEAU:
-                    if (selectedEvent.score != 0)
+                    if (selectedEvent.tag == 1)
                         pileTableau.FlipLastCard(selectedEvent.fromTag, false);
                     pileTableau.AddCards(selectedEvent.list, selectedEvent.fromTag);
                     break;

@@ -114,6 +114,20 @@ public class RulesTests : GameTest
         Assert.False(under.bFaceup);
         Assert.Equal(0, gm.iScore);
         Assert.Equal(column + 1, Board.pileTableau.GetList(column).Count);
+
+        // A move from a column that turns nothing up leaves the card below face up on undo.
+        gm = Match();
+        Card ace = Find(Suit.Diamond, Value.ACE);
+        Card two = Find(Suit.Club, Value.TWO);
+        Tap(ace);
+        Drag(ace, two.transform.position.x, two.transform.position.y - 60);
+        Assert.Equal(Where.TABLEAU, ace.eWhere);
+        int score = gm.iScore;
+        Tap(ace);
+        Run("click btnUndo", "wait 2");
+        Assert.True(two.bFaceup);
+        Assert.Equal(Where.TABLEAU, ace.eWhere);
+        Assert.Equal(score, gm.iScore);
     }
 
     [Fact]
