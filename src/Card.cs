@@ -373,17 +373,18 @@ public class Card : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 
 		while (alphaPer < 1) {
 			alphaPer += 0.1f;
-			alphaFrom = (int)Mathf.Lerp (alphaFrom, alphaTo, alphaPer);
+			alphaFrom = Mathf.Lerp (alphaFrom, alphaTo, alphaPer);
 			UpdateAlpha (alphaFrom);
 			yield return new WaitForSeconds (Global.CARD_FLIP_TIME / 10);
 		}
 
 		alphaFrom = 0.5f;
 		alphaTo = 1;
+		alphaPer = 0;
 
 		while (alphaPer < 1) {
 			alphaPer += 0.1f;
-			alphaFrom = (int)Mathf.Lerp (alphaFrom, alphaTo, alphaPer);
+			alphaFrom = Mathf.Lerp (alphaFrom, alphaTo, alphaPer);
 			UpdateAlpha (alphaFrom);
 			yield return new WaitForSeconds (Global.CARD_FLIP_TIME / 10);
 		}

@@ -86,10 +86,10 @@ public class CustomPopUpsManager : Singleton<CustomPopUpsManager>
             LaunchCount = 0;
 
             // Alternates the index between 0 and 1 until one popup can show, so only the first two
-            // popups take part.
+            // popups take part; a single popup keeps index 0.
             for (int i = 0; i < popups.Count; i++)
             {
-                NextPopUpIndex = NextPopUpIndex == 1 ? 0 : 1;
+                NextPopUpIndex = NextPopUpIndex == 1 || popups.Count == 1 ? 0 : 1;
 
                 if (popups[NextPopUpIndex].CanShow())
                     return;

@@ -39,6 +39,7 @@ public class WastePile : MonoBehaviour
             // Cleared so Reposition waits between cards that are still travelling.
             card.isToMyPos = false;
         }
+        StopCoroutine("Reposition");
         StartCoroutine("Reposition");
     }
     private IEnumerator Reposition()
@@ -88,6 +89,7 @@ public class WastePile : MonoBehaviour
     public void RemoveLast()
     {
         int cnt = myList.Count;
+        StopCoroutine("Reposition");
         if (cnt > 0)
             myList.RemoveAt(cnt - 1);
     }
@@ -98,6 +100,7 @@ public class WastePile : MonoBehaviour
     public List<Card> PassToStock()
     {
         int cnt = myList.Count;
+        StopCoroutine("Reposition");
         if (cnt > 0)
         {
             List<Card> temp = new List<Card>();

@@ -138,6 +138,10 @@ public class GameTests : GameTest
             Assert.Equal(Where.STOCK, Find(Suit.Spade, Value.ACE).eWhere);
         }
         Assert.Equal(60 - 40, gm.iScore);
+        Card ace = Find(Suit.Spade, Value.ACE);
+        Run("down 990 1650", "up", "click imgStock", "wait 2");
+        Assert.Equal(Where.STOCK, ace.eWhere);
+        Assert.Equal(Board.trStock.position, ace.transform.position);
     }
 
     [Fact]

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using SkillzSDK;
 using UnityEngine;
 using UnityEngine.UI;
@@ -81,6 +83,18 @@ public class HomeTests : GameTest
         Assert.Equal(1, CustomPopUpsManager.NextPopUpIndex);
         Run("click btnClose2", "pause false", "pause false", "pause false", "pause false");
         Assert.Equal(1000, CustomPopUpsManager.NextPopUpIndex);
+    }
+
+    [Fact]
+    public void H5_ASinglePopUpKeepsItsTurn()
+    {
+        Start("Launch=3");
+        var popups = (List<TryPopUp>)typeof(CustomPopUpsManager)
+            .GetField("popups", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(CustomPopUpsManager.Instance);
+        popups.RemoveAt(1);
+        Run("wait 0.2");
+        Assert.True(Named("PopUp1").activeSelf);
+        Assert.Equal(0, CustomPopUpsManager.NextPopUpIndex);
     }
 
     [Fact]

@@ -98,6 +98,9 @@ public class RulesTests : GameTest
         Run("click btnUndo", "wait 1");
         Assert.Equal(Where.WASTE, ace.eWhere);
         Assert.Equal(new Vector3(690, 1650, 0), ace.transform.position);
+        Run("click imgStock", "wait 1", "down 990 1650", "click btnUndo", "wait 1");
+        Assert.Equal(Where.STOCK, ace.eWhere);
+        Assert.Equal(Board.trStock.position, ace.transform.position);
     }
 
     [Fact]
